@@ -114,9 +114,10 @@ public static class Program
             {
                 for (int x = 1; x <= 25; x++)
                 {
-                    var r = cell(x, y).GetComponent<SpriteRenderer>();
+                    var c = cell(x, y);
+                    var r = c.GetComponent<SpriteRenderer>();
                     int k = Array.IndexOf(g.color, r.sprite);
-                    s.Append(k > 0 ? (char)('@' + k) : r.color.Equals(cell(x, y).GetComponent<cell_ctrl>().another_white) ? ',' : '.');
+                    s.Append(k > 0 ? (char)('@' + k) : r.color.Equals(c.GetComponent<cell_ctrl>().another_white) ? ',' : '.');
                 }
                 s.AppendLine();
             }
