@@ -24,6 +24,13 @@ public class game_tests
         foreach (var (x, y, k) in put) at(x, y).sprite = g.color[k];
     }
 
+    static void laid_anew()
+    {
+        for (int k = 1; k <= 10; k++) Assert.Equal(20, tiles(k));
+        Assert.Equal(0, game_ctrl.get_point);
+        Assert.Equal(119.95, game_ctrl.time, 0.001);
+    }
+
     [Fact]
     public void title_start_loads_the_game()
     {
@@ -53,9 +60,7 @@ public class game_tests
         for (int x = 1; x <= 25; x++)
             for (int y = 1; y <= 15; y++)
                 Assert.Same(Program.cell(x, y), g.allcell[x - 1, y - 1]);
-        for (int k = 1; k <= 10; k++) Assert.Equal(20, tiles(k));
-        Assert.Equal(0, game_ctrl.get_point);
-        Assert.Equal(119.95, game_ctrl.time, 0.001);
+        laid_anew();
     }
 
     [Fact]
@@ -134,9 +139,7 @@ public class game_tests
         var s = Program.step("retry");
         Assert.StartsWith("sound: btn\n", s);
         Assert.DoesNotContain("TIME UP", s);
-        for (int k = 1; k <= 10; k++) Assert.Equal(20, tiles(k));
-        Assert.Equal(0, game_ctrl.get_point);
-        Assert.Equal(119.95, game_ctrl.time, 0.001);
+        laid_anew();
     }
 
     [Fact]
