@@ -20,8 +20,7 @@ public class game_ctrl : MonoBehaviour
 
     static bool mtup_on = true;
     /// <summary>
-    /// Static, so it survives scene reloads; make_map only removes entries it draws, so leftovers
-    /// from a previous map stay in the list.
+    /// Static, so it survives scene reloads; make_map clears it before filling it for each map.
     /// </summary>
     static List<int[]> putpoint = new List<int[]>();
     /// <summary>
@@ -96,6 +95,7 @@ public class game_ctrl : MonoBehaviour
     {
         int[] holder = new int[2];
 
+        putpoint.Clear();
         for (int i = 0; i < mapx; i++)
         {
             for (int j = 0; j < mapy; j++)
