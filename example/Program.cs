@@ -114,7 +114,7 @@ public static class Program
             {
                 for (int x = 1; x <= 25; x++)
                 {
-                    var c = cell(x, y);
+                    var c = g.allcell[x - 1, y - 1];
                     var r = c.GetComponent<SpriteRenderer>();
                     int k = Array.IndexOf(g.color, r.sprite);
                     s.Append(k > 0 ? (char)('@' + k) : r.color.Equals(c.GetComponent<cell_ctrl>().another_white) ? ',' : '.');
