@@ -110,9 +110,9 @@ public static class Program
         var u = find<s1_ui_ctrl>();
         if (g != null)
         {
-            for (int y = 15; y > 0; y--)
+            for (int y = game_ctrl.mapy; y > 0; y--)
             {
-                for (int x = 1; x <= 25; x++)
+                for (int x = 1; x <= game_ctrl.mapx; x++)
                 {
                     var c = g.allcell[x - 1, y - 1];
                     var r = c.GetComponent<SpriteRenderer>();
